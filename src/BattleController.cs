@@ -46,6 +46,7 @@ public class BattleController : StateManager
 
     public void SetCameraTarget(Transform target)
     {
+        vcam.Follow = target;
     }
 
     // Update is called once per frame
@@ -143,7 +144,7 @@ public class BattleController : StateManager
             else selectedUnit.selected = false;
             unit.selected = true;
             SetActiveUnit(unit);
-            SetCameraTarget(transform);
+            SetCameraTarget(unit.transform);
             unit.tileList = FindObjectsOfType<Tile>().ToList();
             unit.currentTile = unit.tileList.Where(w => w.tileX == (int)unit.gameObject.transform.position.x && w.tileY == (int)unit.gameObject.transform.position.y).First();
             unit.ResetHighlights();

@@ -99,6 +99,7 @@ public class Tilemap : MonoBehaviour
             // The spawn position is truncated to ints and First throws if no tile sits there, so
             // spawn positions must lie on the grid.
             enemyUnit.currentTile = tileList.Where(w => w.tileX == (int)enemyGameObject.transform.position.x && w.tileY == (int)enemyGameObject.transform.position.y).First();
+            enemyUnit.currentTile.isOccupied = true;
         }
     }
 

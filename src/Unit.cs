@@ -68,6 +68,10 @@ public class Unit : MonoBehaviour
                 FindValidAttacks(GetAttackRange());
             }
         }
+        else if (BattleController.instance.GetState().GetType() == typeof(PlayerActionState) && BattleController.instance.selectedUnit.validAttacks.Contains(this))
+        {
+            ((PlayerActionState)BattleController.instance.GetState()).Attack();
+        }
         
 
 
