@@ -95,12 +95,14 @@ public static class Scene
         screen.AppendLine(battle.GetState().GetType().Name + ", active: " + battle.selectedUnit?.name
             + ", camera follows: " + battle.vcam.Follow?.name
             + ", cursor: " + Object.FindObjectOfType<SelectedUnitCursor>().transform.position);
+        Unit[] units = Object.FindObjectsOfType<Unit>();
+        Tile[] tiles = Object.FindObjectsOfType<Tile>();
         for (int y = 9; y >= 0; y--)
         {
             for (int x = 0; x < 10; x++)
             {
-                Unit unit = Object.FindObjectsOfType<Unit>().FirstOrDefault(u => At(u, x, y));
-                Tile tile = Object.FindObjectsOfType<Tile>().First(t => At(t, x, y));
+                Unit unit = units.FirstOrDefault(u => At(u, x, y));
+                Tile tile = tiles.First(t => At(t, x, y));
                 screen.Append(unit ? unit.name[0] : tile.GetComponent<SpriteRenderer>().color != Color.white ? '*' : char.ToLower(tile.name[0]));
             }
             screen.AppendLine();

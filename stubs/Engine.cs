@@ -151,7 +151,7 @@ namespace UnityEngine
 
         static IEnumerable<Component> Behaviours()
         {
-            return objects.Where(o => o.active).SelectMany(o => o.components).Where(c => c is MonoBehaviour);
+            return Object.FindObjectsOfType<MonoBehaviour>();
         }
 
         static void Send(GameObject target, string message)
