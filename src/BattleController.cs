@@ -82,8 +82,8 @@ public class BattleController : StateManager
 
 
     /// <summary>
-    /// In pre-battle each click places the next player unit; afterwards a click on a reachable tile
-    /// moves the selected unit.
+    /// In pre-battle each click on a free tile places the next player unit; afterwards a click on a
+    /// reachable tile moves the selected unit.
     /// </summary>
     public void SelectTile(int tileX, int tileY)
     {
@@ -93,7 +93,7 @@ public class BattleController : StateManager
         if (GetState().GetType() == typeof(PreBattleState))
 
         {
-            if (tile != null )
+            if (tile != null && !tile.isOccupied)
             {
                 tile.isOccupied = true;
                 // Units are placed in playerTeam order and removed, so the battle begins once the

@@ -62,6 +62,9 @@ public class BattleTests
         Assert.Equal(new Vector3(2, 2, -1), Named("Knight").transform.position);
         Assert.True(At(2, 2).isOccupied);
         Assert.IsType<PreBattleState>(Battle.GetState());
+        // A click that reaches the occupied tile itself, past the Knight, places nothing.
+        Battle.SelectTile(2, 2);
+        Assert.IsType<PreBattleState>(Battle.GetState());
         Play("click 6 6");
         Assert.Same(At(6, 6), Named("Mage").currentTile);
         Assert.Same(Named("Knight"), Battle.selectedUnit);
