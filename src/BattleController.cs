@@ -64,8 +64,8 @@ public class BattleController : StateManager
             int currNode = 0;
             while (currNode < currentPath.Count - 1)
             {
-                Vector3 start = new Vector3((float)currentPath[currNode].x, (float)currentPath[currNode].y, 0);
-                Vector3 end = new Vector3((float)currentPath[currNode + 1].x, (float)currentPath[currNode + 1].y, 0);
+                Vector3 start = new Vector3(currentPath[currNode].x, currentPath[currNode].y, 0);
+                Vector3 end = new Vector3(currentPath[currNode + 1].x, currentPath[currNode + 1].y, 0);
 
                 currNode++;
             }
