@@ -100,11 +100,10 @@ public class BattleController : StateManager
                 // list is empty.
                 GameObject unitObj = Instantiate(teamControlller.playerTeam[0], new Vector3(tileX, tileY, -1), Quaternion.identity);
 
-                Tile unitTile = tileList.FirstOrDefault(w => w.tileX == (int)tileX && w.tileY == (int)tileY);
                 Unit unit = unitObj.GetComponent<Unit>();
                 unit.movePriority = unit.baseMovePriority;
 
-                unit.currentTile = unitTile;
+                unit.currentTile = tile;
                 Debug.Log(unit.GetType());
                 moveOrder.Add(unit);
 

@@ -85,8 +85,7 @@ public class Tilemap : MonoBehaviour
 
     void PlaceEnemies()
     {
-        List<Tile> tileList = new List<Tile>();
-        tileList = FindObjectsOfType<Tile>().ToList();
+        List<Tile> tileList = FindObjectsOfType<Tile>().ToList();
 
         foreach (EnemyRoster enemy in teamControlller.enemyTeam)
         {

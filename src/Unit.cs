@@ -168,7 +168,7 @@ public class Unit : MonoBehaviour
     {
         List<Tile> attackRange = new List<Tile>();
         tileList = FindObjectsOfType<Tile>().ToList();
-        Tile tile = new Tile(0,0);
+        Tile tile;
         for (int i = 1; i < this.attackRange + 1; i++)
         {
 
